@@ -7,7 +7,7 @@ namespace Tests
 {
     public class LibraryTests
     {
-        private static string NewFolder() {
+        internal static string NewFolder() {
             return Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
         }
 

@@ -17,7 +17,7 @@ namespace Tests
     public class WatchTests
     {
         const string REG_KEY = "HKEY_LOCAL_MACHINE\\Software\\Modern Access Systems\\Ease\\";
-        private readonly string services = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
+        private readonly string services = LibraryTests.NewFolder();
 
         public WatchTests() {
             Environment.SetEnvironmentVariable("SERVICES_DIR", services);
