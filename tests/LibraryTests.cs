@@ -1,5 +1,6 @@
 using System.Data;
 using System.IO;
+using System.Text;
 using NorleRio;
 using Xunit;
 
@@ -32,11 +33,12 @@ namespace Tests
             data.Columns.Add("Id");
             data.Columns.Add("Name");
             data.Rows.Add(1, "Ann");
-            data.Rows.Add(2, "Bob");
+            data.Rows.Add(2, "Lee, \"Bob\"");
 
             string name = Export.ExportCSV(data, folder);
 
-            Assert.Equal(new[] { "Id,Name", "1,Ann", "2,Bob" }, File.ReadAllLines(Path.Combine(folder, name)));
+            Assert.Equal(new[] { "Id,Name", "1,Ann", "2,\"Lee, \"\"Bob\"\"\"" }, File.ReadAllLines(Path.Combine(folder, name)));
+            Assert.Null(Export.ExportCSV(data, Path.Combine(folder, "missing")));
         }
 
         [Fact]
@@ -55,6 +57,8 @@ namespace Tests
             Assert.Equal("a", File.ReadAllText(Path.Combine(folder, "a_2.txt")));
             Assert.Equal("a", File.ReadAllText(backup));
             Assert.Equal("a", File.ReadAllText(a));
+            Assert.True(myFile.WriteAllText(b, "c", Encoding.UTF8));
+            Assert.False(myFile.WriteAllText(Path.Combine(folder, "missing", "c.txt"), "c", Encoding.UTF8));
         }
 
         [Fact]
@@ -74,6 +78,7 @@ namespace Tests
             Assert.NotEqual("card reader", secret);
             Assert.Equal("card reader", myEncoder.Decrypt(secret));
             Assert.Equal(secret, myEncoder.Decrypt(secret, "another password"));
+            Assert.Null(myEncoder.Encrypt("card reader", null));
         }
     }
 }

@@ -7,14 +7,15 @@ namespace NorleRio
     public static class Export
     {
         public static string ExportCSV(DataTable data, string aPath) {
-            // GetTempFileName creates an empty .tmp file and reuses only its name. That .tmp file
-            // is left behind.
+            // GetTempFileName creates an empty .tmp file; only its name is reused, so the file
+            // is deleted.
             string temp = Path.GetTempFileName();
 
             // The path already ends with a backslash, so the extra "\\" below gives a doubled
             // separator, which Windows accepts.
             if (!aPath.EndsWith("\\")) aPath += "\\";
             string fName = Path.GetFileNameWithoutExtension(temp) + ".csv";
+            myFile.Delete(temp);
 
             try {
                 if (myFile.Exists(aPath + "\\" + fName)) myFile.Delete(aPath + "\\" + fName);
@@ -26,7 +27,7 @@ namespace NorleRio
                         for (int i = 0; i < data.Columns.Count; i++) {
                             if (i > 0)
                                 Line += ",";
-                            Line += data.Columns[i].ColumnName;
+                            Line += CsvValue(data.Columns[i].ColumnName);
                         }
 
                         SW.WriteLine(Line);
@@ -36,20 +37,27 @@ namespace NorleRio
                             for (int i = 0; i < data.Columns.Count; i++) {
                                 if (i > 0)
                                     Line += ",";
-                                // Values are written raw, with no quoting, so commas inside a
-                                // value shift the columns.
-                                Line += row[i];
+                                Line += CsvValue(row[i]);
                             }
                             SW.WriteLine(Line);
                         }
                     }
                 }
             } catch {
+                fName = null;
             }
 
-            // Only the file name is returned; the caller adds aPath. It is returned even if
-            // writing failed.
+            // Only the file name is returned; the caller adds aPath. It is null if writing failed.
             return fName;
+        }
+
+        /// <summary>
+        /// A value holding a comma, quote or line break is quoted, its quotes doubled.
+        /// </summary>
+        private static string CsvValue(object value) {
+            string s = value.ToString();
+            if (s.IndexOfAny(new char[] { ',', '"', '\r', '\n' }) < 0) return s;
+            return "\"" + s.Replace("\"", "\"\"") + "\"";
         }
     }
 }

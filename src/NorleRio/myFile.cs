@@ -6,13 +6,18 @@ namespace NorleRio
     public static class myFile
 	{
         /// <summary>
-        /// Errors are swallowed, so a failed write is silent.
+        /// Returns false if the write fails.
         /// </summary>
-        public static void WriteAllText(string file, string data, Encoding enc) {
+        public static bool WriteAllText(string file, string data, Encoding enc) {
+            bool bReturn = true;
+
             try {
                 System.IO.File.WriteAllText(file, data, enc);
             } catch {
+                bReturn = false;
             }
+
+            return bReturn;
         }
 
         public static bool Exists(string Filename) {
@@ -65,11 +70,12 @@ namespace NorleRio
             }
 
             try {
-                // Without overwrite, Move fails silently when the target exists. The return value
-                // is still tFilename.
+                // Without overwrite, Move fails when the target exists. Null is returned on any
+                // failure.
                 if (overwrite && System.IO.File.Exists(tFilename)) System.IO.File.Delete(tFilename);
                 System.IO.File.Move(fFilename, tFilename);
             } catch {
+                tFilename = null;
             }
 
             return tFilename;
@@ -104,6 +110,7 @@ namespace NorleRio
                     System.IO.File.Copy(fFilename, tFilename);
                 }
             } catch {
+                tFilename = fFilename;
             }
             return tFilename;
         }

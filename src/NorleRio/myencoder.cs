@@ -22,7 +22,7 @@ namespace NorleRio
             return Encrypt(s, pass, _salt);
         }
         public static string Encrypt (string s, string password, string salt) {
-            string encrypt = s;
+            string encrypt = null;
             try {            
                 DeriveBytes rgb = new Rfc2898DeriveBytes (password, System.Text.Encoding.Unicode.GetBytes (salt));
 
@@ -49,8 +49,7 @@ namespace NorleRio
                 }
             } catch {
             }
-            // On any failure the input comes back unchanged, so the caller cannot tell plaintext
-            // from ciphertext.
+            // On any failure null comes back, never the plaintext.
             return encrypt;
         }
 
