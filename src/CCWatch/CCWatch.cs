@@ -99,8 +99,8 @@ namespace CCWatch
                     foreach (ManagementObject mo in results) {
                         // StatusCode 0 means the echo reply came back. Any reply with code 0
                         // counts as reachable.
-                        uint i = (uint)mo["StatusCode"];
-                        if (i == 0) {
+                        uint statusCode = (uint)mo["StatusCode"];
+                        if (statusCode == 0) {
                             bReturn = true;
                             break;
                         }                        
@@ -119,9 +119,9 @@ namespace CCWatch
                 lstStatus.Items.Clear();
 
             lstStatus.Items.Add(s);
-            // h is the number of visible rows. TopIndex is set so the newest item stays in view.
-            int h = lstStatus.ClientSize.Height / lstStatus.ItemHeight;
-            lstStatus.TopIndex = Math.Max(lstStatus.Items.Count - h + 1, 0);
+            // TopIndex is set so the newest item stays in view.
+            int visibleRows = lstStatus.ClientSize.Height / lstStatus.ItemHeight;
+            lstStatus.TopIndex = Math.Max(lstStatus.Items.Count - visibleRows + 1, 0);
         }
 
         private bool TestConnection() {
@@ -138,8 +138,8 @@ namespace CCWatch
                  // too.
                  if (conn.LastError != string.Empty)
                      DispStatus(string.Format("Conn Error: {0}", conn.LastError));
-            } catch (Exception ex1) {
-                DispStatus(ex1.Message);
+            } catch (Exception ex) {
+                DispStatus(ex.Message);
             } finally {
                 // Runs on every path, so the test connection is never left open.
                 conn.Close();
@@ -162,24 +162,24 @@ namespace CCWatch
         private bool StopService() {
             bool bReturn = false;
             
-            System.ServiceProcess.ServiceController[] ServicesRunning = System.ServiceProcess.ServiceController.GetServices();
-            System.ServiceProcess.ServiceController sc0;
-            int newStatus;
+            ServiceController[] services = ServiceController.GetServices();
+            ServiceController controller;
+            int tries;
             
-            foreach (System.ServiceProcess.ServiceController sc3 in ServicesRunning) {
-                if (sc3.ServiceName == "EASECard") {
-                    sc0 = new System.ServiceProcess.ServiceController("EASECard");
-                    if (sc0.Status != System.ServiceProcess.ServiceControllerStatus.Stopped) {
-                        sc0.Stop();
-                        newStatus = 20;
+            foreach (ServiceController service in services) {
+                if (service.ServiceName == "EASECard") {
+                    controller = new ServiceController("EASECard");
+                    if (controller.Status != ServiceControllerStatus.Stopped) {
+                        controller.Stop();
+                        tries = 20;
                         // This blocks the UI thread while it waits.
-                        while ((sc0.Status != System.ServiceProcess.ServiceControllerStatus.Stopped) && (--newStatus > 0)) {
-                            System.Threading.Thread.Sleep(1000);
-                            sc0.Refresh();
+                        while ((controller.Status != ServiceControllerStatus.Stopped) && (--tries > 0)) {
+                            Thread.Sleep(1000);
+                            controller.Refresh();
                         }
                     }
 
-                    bReturn = (sc0.Status == System.ServiceProcess.ServiceControllerStatus.Stopped);
+                    bReturn = (controller.Status == ServiceControllerStatus.Stopped);
                     break;
                 }
             }
@@ -193,23 +193,23 @@ namespace CCWatch
         private bool StartService() {
             bool bReturn = false;
             
-            System.ServiceProcess.ServiceController[] ServicesRunning = System.ServiceProcess.ServiceController.GetServices();
-            System.ServiceProcess.ServiceController sc0;
-            int newStatus;
+            ServiceController[] services = ServiceController.GetServices();
+            ServiceController controller;
+            int tries;
             
-            foreach (System.ServiceProcess.ServiceController sc3 in ServicesRunning) {
-                if (sc3.ServiceName == "EASECard") {
-                    sc0 = new System.ServiceProcess.ServiceController("EASECard");
-                    if (sc0.Status != System.ServiceProcess.ServiceControllerStatus.Running) {
-                        sc0.Start();
-                        newStatus = 20;
-                        while ((sc0.Status != System.ServiceProcess.ServiceControllerStatus.Running) && (--newStatus > 0)) {
-                            System.Threading.Thread.Sleep(1000);
-                            sc0.Refresh();
+            foreach (ServiceController service in services) {
+                if (service.ServiceName == "EASECard") {
+                    controller = new ServiceController("EASECard");
+                    if (controller.Status != ServiceControllerStatus.Running) {
+                        controller.Start();
+                        tries = 20;
+                        while ((controller.Status != ServiceControllerStatus.Running) && (--tries > 0)) {
+                            Thread.Sleep(1000);
+                            controller.Refresh();
                         }
                     }
                     
-                    bReturn = (sc0.Status == System.ServiceProcess.ServiceControllerStatus.Running);
+                    bReturn = (controller.Status == ServiceControllerStatus.Running);
                     break;
                 }
             }
