@@ -98,9 +98,9 @@ namespace NorleRio
         /// account cannot be resolved, the rule is skipped.
         /// </summary>
         private static System.Security.AccessControl.DirectorySecurity addASPNet(System.Security.AccessControl.DirectorySecurity ds) {
-            System.Security.AccessControl.FileSystemRights rule = System.Security.AccessControl.FileSystemRights.Modify;
+            System.Security.AccessControl.FileSystemRights rights = System.Security.AccessControl.FileSystemRights.Modify;
             try {
-                ds.AddAccessRule(new System.Security.AccessControl.FileSystemAccessRule("IIS_WPG", rule, System.Security.AccessControl.InheritanceFlags.ContainerInherit | System.Security.AccessControl.InheritanceFlags.ObjectInherit, System.Security.AccessControl.PropagationFlags.None, System.Security.AccessControl.AccessControlType.Allow));
+                ds.AddAccessRule(new System.Security.AccessControl.FileSystemAccessRule("IIS_WPG", rights, System.Security.AccessControl.InheritanceFlags.ContainerInherit | System.Security.AccessControl.InheritanceFlags.ObjectInherit, System.Security.AccessControl.PropagationFlags.None, System.Security.AccessControl.AccessControlType.Allow));
             } catch {
             }
             return ds;
